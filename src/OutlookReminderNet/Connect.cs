@@ -118,6 +118,9 @@ namespace OutlookReminderNet
                         aitem = item as Outlook.AppointmentItem;
                         if (aitem != null)
                         {
+                            m_lastAppointmentFired = aitem as Outlook.AppointmentItemClass;
+                            m_lastAppointmentFired.Open += m_lastAppointmentFired_Open;
+                            m_lastAppointmentFired.PropertyChange += m_lastAppointmentFired_PropertyChange;
                             alertMessage = new AlertMessage(aitem, m_reminderOptions);
                             if (alertMessage.Recurring && !m_reminderOptions.SendRecurringAppointments)
                             {
@@ -132,6 +135,9 @@ namespace OutlookReminderNet
                         titem = item as Outlook.TaskItem;
                         if (titem != null)
                         {
+                            m_lastTaskFired = titem as Outlook.TaskItemClass;
+                            m_lastTaskFired.Open += m_lastTaskFired_Open;
+                            m_lastTaskFired.PropertyChange += m_lastTaskFired_PropertyChange;
                             alertMessage = new AlertMessage(titem, m_reminderOptions);
                         }
                     }
@@ -188,25 +194,25 @@ namespace OutlookReminderNet
                     OnBeginShutdown(ref custom);
                 }
 
-                if (m_reminders != null)
+                if (m_reminders != null && Marshal.IsComObject(m_reminders))
                 {
                     Marshal.ReleaseComObject(m_reminders);
                 }
                 m_reminders = null;
 
-                if (m_remindersClass != null)
+                if (m_remindersClass != null && Marshal.IsComObject(m_remindersClass))
                 {
                     Marshal.ReleaseComObject(m_remindersClass);
                 }
                 m_remindersClass = null;
 
-                if (m_lastAppointmentFired != null)
+                if (m_lastAppointmentFired != null && Marshal.IsComObject(m_lastAppointmentFired))
                 {
                     Marshal.ReleaseComObject(m_lastAppointmentFired);
                 }
                 m_lastAppointmentFired = null;
 
-                if (m_lastTaskFired != null)
+                if (m_lastTaskFired != null && Marshal.IsComObject(m_lastTaskFired))
                 {
                     Marshal.ReleaseComObject(m_lastTaskFired);
                 }
@@ -227,6 +233,62 @@ namespace OutlookReminderNet
             {
                 string s = ("An error has occurred in OnDisconnect: " + e.ToString());
                 System.Windows.Forms.MessageBox.Show(s, m_appName);
+            }
+        }
+
+        /// <summary>
+        /// Keeps Outlook's Application and this add-in's instance, creates the pending-alert tables,
+        /// the app mode and the timer, and subscribes Outlook's reminder and new-mail events. When
+        /// Outlook connects the add-in after its own start, the startup work follows at once.
+        /// </summary>
+        public void OnConnection(object application, Extensibility.ext_ConnectMode connectMode, object addInInst, ref System.Array custom)
+        {
+            m_applicationObject = (Outlook.Application)application;
+            addInInstance = addInInst;
+            m_alertedAppointmentList = new Hashtable();
+            m_alertedAppointmentByTime = new Hashtable();
+            m_processedMailEntryIds = new ArrayList();
+            m_appMode = new AppMode();
+            components = new System.ComponentModel.Container();
+            timer1 = new System.Windows.Forms.Timer(components);
+            timer1.Tick += new EventHandler(timer1_Tick);
+
+            m_applicationObject.Reminder += m_applicationObject_Reminder;
+            m_applicationObject.NewMail += m_applicationObject_NewMail;
+            m_reminders = m_applicationObject.Reminders;
+            m_remindersClass = (Outlook.RemindersClass)m_reminders;
+            m_reminders.Snooze += m_reminders_Snooze;
+            m_reminders.ReminderChange += m_reminders_ReminderChange;
+            m_reminders.ReminderRemove += m_reminders_ReminderRemove;
+            m_remindersClass.ReminderRemove += m_remindersClass_ReminderRemove;
+
+            if (connectMode == ext_ConnectMode.ext_cm_AfterStartup)
+            {
+                OnStartupComplete(ref custom);
+            }
+        }
+
+        /// <summary>
+        /// Adds the add-in's button to the active explorer's Standard bar, then reads the app mode
+        /// and runs the user's first-time flow and settings.
+        /// </summary>
+        public void OnStartupComplete(ref System.Array custom)
+        {
+            try
+            {
+                CommandBars cmdBars = m_applicationObject.ActiveExplorer().CommandBars;
+                btnGetEMailStats = (CommandBarButton)cmdBars["Standard"].Controls.Add(MsoControlType.msoControlButton,
+                    System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, true);
+                btnGetEMailStats.Caption = "ReminderForwarding";
+                btnGetEMailStats.Click += btnGetEMailStats_Click;
+
+                GetAppMode();
+                InitializeUserSettings();
+            }
+            catch (Exception err)
+            {
+                string s = "An error has occurred in OnStartupComplete: " + err.ToString();
+                MessageBox.Show(s, m_appName);
             }
         }
 
@@ -305,7 +367,7 @@ namespace OutlookReminderNet
                 DateTime installDate = DateTime.Parse(SettingsUtil.GetAppModeKey("ID"));
 
                 //------- get days this copy has been running
-                od = (int)SettingsUtil.DateDiff("d", DateTime.Now, installDate);
+                od = (int)DateDiff("d", DateTime.Now, installDate);
                 // A negative elapsed count is treated as a used-up trial: od becomes TRIAL_DAYS
                 // and dl becomes 0.
                 if (od < 0)
@@ -955,7 +1017,7 @@ namespace OutlookReminderNet
             ClearPendingAlerts();
         }
 
-        private void m_lastAppointmentFired_PropertyChange(string Name)
+        private static void m_lastAppointmentFired_PropertyChange(string Name)
         {
             ClearPendingAlerts();
         }
@@ -976,17 +1038,17 @@ namespace OutlookReminderNet
             }
         }
 
-        private void m_lastTaskFired_PropertyChange(string Name)
+        private static void m_lastTaskFired_PropertyChange(string Name)
         {
             ClearPendingAlerts();
         }
 
-        private void m_lastAppointmentFired_Open(ref bool Cancel)
+        private static void m_lastAppointmentFired_Open(ref bool Cancel)
         {
             ClearPendingAlerts();
         }
 
-        private void m_lastTaskFired_Open(ref bool Cancel)
+        private static void m_lastTaskFired_Open(ref bool Cancel)
         {
             ClearPendingAlerts();
         }

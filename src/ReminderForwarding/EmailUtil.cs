@@ -4,6 +4,8 @@
  * keeps only the application reference, which Dispose drops.
  */
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Reflection;
 using Microsoft.Office.Interop.Outlook;
@@ -17,10 +19,10 @@ namespace ReminderForwarding
 	public class EmailUtil : IDisposable
 	{
 		private bool disposed = false;
-		private ThisApplication m_applicationObject;
+		private Microsoft.Office.Interop.Outlook.Application m_applicationObject;
 		private string m_appName = "Reminder Forwarding";
 
-		public EmailUtil(ThisApplication applicationObject)
+		public EmailUtil(Microsoft.Office.Interop.Outlook.Application applicationObject)
 		{
 			m_applicationObject = applicationObject;
 		}
@@ -78,14 +80,33 @@ namespace ReminderForwarding
 			finally
 			{
 				// Releases the COM wrappers created here whether or not sending succeeded.
-				if( util != null )
+				if( util != null && System.Runtime.InteropServices.Marshal.IsComObject( util ) )
 					System.Runtime.InteropServices.Marshal.ReleaseComObject( util );
-				if( outMail != null )
+				if( outMail != null && System.Runtime.InteropServices.Marshal.IsComObject( outMail ) )
 					System.Runtime.InteropServices.Marshal.ReleaseComObject( outMail );
-				if(SendItem != null)
+				if(SendItem != null && System.Runtime.InteropServices.Marshal.IsComObject(SendItem))
 					System.Runtime.InteropServices.Marshal.ReleaseComObject( SendItem );
 			}
 
+		}
+
+		/// <summary>
+		/// The entry IDs of the mail in the default Inbox received after the given time, oldest
+		/// first.
+		/// </summary>
+		public string[] GetNewEmailEntryIDs(DateTime since)
+		{
+			MAPIFolder inbox = m_applicationObject.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
+			List<MailItem> received = new List<MailItem>();
+			foreach (object item in inbox.Items)
+			{
+				MailItem mail = item as MailItem;
+				if (mail != null && mail.ReceivedTime > since)
+				{
+					received.Add(mail);
+				}
+			}
+			return received.OrderBy(mail => mail.ReceivedTime).Select(mail => mail.EntryID).ToArray();
 		}
 
 		~EmailUtil()

@@ -240,7 +240,7 @@ namespace OutlookReminderNet.Tests
 				foreach (var answer in answers)
 				{
 					Outlook.Reminder reminder = outlook.FireReminder(item);
-					Assert.Equal(1, Connect.m_alertedAppointmentList.Count);
+					Assert.Single(Connect.m_alertedAppointmentList);
 					answer(reminder);
 					Assert.Equal(0, Connect.m_alertedAppointmentList.Count + Connect.m_alertedAppointmentByTime.Count);
 				}

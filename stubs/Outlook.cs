@@ -186,7 +186,7 @@ namespace Microsoft.Office.Interop.Outlook
 
 		public Application()
 		{
-			Session = new NameSpace(this);
+			Session = new NameSpace();
 		}
 
 		public NameSpace GetNamespace(string type)
@@ -260,7 +260,7 @@ namespace Microsoft.Office.Interop.Outlook
 	{
 		private readonly Dictionary<OlDefaultFolders, MAPIFolder> folders = new Dictionary<OlDefaultFolders, MAPIFolder>();
 
-		internal NameSpace(Application application)
+		internal NameSpace()
 		{
 			foreach (OlDefaultFolders kind in Enum.GetValues(typeof(OlDefaultFolders)))
 			{
@@ -470,17 +470,28 @@ namespace Microsoft.Office.Interop.Outlook
 			return reminder;
 		}
 
-		internal void Raise(Reminder reminder, string what)
+		internal void OnSnooze(Reminder reminder)
 		{
-			if (what == "Snooze" && Snooze != null)
+			if (Snooze != null)
 			{
 				Snooze(reminder);
 			}
-			else if (what == "Change" && ReminderChange != null)
+		}
+
+		internal void OnChange(Reminder reminder)
+		{
+			if (ReminderChange != null)
 			{
 				ReminderChange(reminder);
 			}
-			else if (what == "Remove" && reminders.Remove(reminder) && ReminderRemove != null)
+		}
+
+		/// <summary>
+		/// Drops the reminder; ReminderRemove is raised only when it was still listed.
+		/// </summary>
+		internal void Remove(Reminder reminder)
+		{
+			if (reminders.Remove(reminder) && ReminderRemove != null)
 			{
 				ReminderRemove();
 			}
@@ -504,7 +515,7 @@ namespace Microsoft.Office.Interop.Outlook
 
 		public void Snooze()
 		{
-			owner.Raise(this, "Snooze");
+			owner.OnSnooze(this);
 		}
 
 		/// <summary>
@@ -512,12 +523,12 @@ namespace Microsoft.Office.Interop.Outlook
 		/// </summary>
 		public void Change()
 		{
-			owner.Raise(this, "Change");
+			owner.OnChange(this);
 		}
 
 		public void Dismiss()
 		{
-			owner.Raise(this, "Remove");
+			owner.Remove(this);
 		}
 	}
 }

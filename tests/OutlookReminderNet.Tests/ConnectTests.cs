@@ -170,13 +170,7 @@ namespace OutlookReminderNet.Tests
 
 		private Outlook.AppointmentItem Appointment(string subject, DateTime start, bool recurring = false)
 		{
-			Outlook.AppointmentItem item = (Outlook.AppointmentItem)outlook.CreateItem(Outlook.OlItemType.olAppointmentItem);
-			item.Subject = subject;
-			item.Start = start;
-			item.End = start.AddHours(1);
-			item.IsRecurring = recurring;
-			item.Save();
-			return item;
+			return OutlookItems.Appointment(outlook, subject, start, recurring);
 		}
 
 		private Outlook.TaskItem Task(string subject)

@@ -103,14 +103,7 @@ namespace OutlookReminderNet.Tests
 
 		private Outlook.AppointmentItem Appointment(string subject, DateTime start, bool recurring = false)
 		{
-			Outlook.AppointmentItem item = (Outlook.AppointmentItem)outlook.CreateItem(Outlook.OlItemType.olAppointmentItem);
-			item.Subject = subject;
-			item.Start = start;
-			item.End = start.AddHours(1);
-			item.Location = "Room 4";
-			item.IsRecurring = recurring;
-			item.Save();
-			return item;
+			return OutlookItems.Appointment(outlook, subject, start, recurring);
 		}
 
 		[Fact]

@@ -1,7 +1,7 @@
 /*
  * Test helpers: a clean registry for each test, and a user at the screen. Ui.Run runs code that
  * opens modal dialogs and answers each dialog that comes on top with the next step; Ui.PumpUntil
- * lets the WinForms timers tick.
+ * lets the WinForms timers tick. OutlookItems saves an appointment in the stand-in's Calendar.
  */
 using System;
 using System.Collections.Generic;
@@ -9,6 +9,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -19,6 +20,21 @@ namespace OutlookReminderNet.Tests
 		protected CleanSettings()
 		{
 			Registry.CurrentUser.DeleteSubKeyTree("Software\\ReminderForwarding", false);
+		}
+	}
+
+	public static class OutlookItems
+	{
+		public static Outlook.AppointmentItem Appointment(Outlook.Application outlook, string subject, DateTime start, bool recurring = false)
+		{
+			Outlook.AppointmentItem item = (Outlook.AppointmentItem)outlook.CreateItem(Outlook.OlItemType.olAppointmentItem);
+			item.Subject = subject;
+			item.Start = start;
+			item.End = start.AddHours(1);
+			item.Location = "Room 4";
+			item.IsRecurring = recurring;
+			item.Save();
+			return item;
 		}
 	}
 

@@ -728,6 +728,7 @@ namespace OutlookReminderNet
         /// </summary>
         private Boolean m_checkingForStaleMessages = false;
         private Boolean m_sendingDailyAppointments = false;
+        private DateTime m_dailyAppointmentsSentOn;
         /// <summary>
         /// Seconds an alert may stay unanswered before it is forwarded. It starts at 60 and is
         /// replaced by GetExpirationTime when preferences are read.
@@ -753,16 +754,22 @@ namespace OutlookReminderNet
                 && IsTimeToSendDailyAppointments())
             {
                 m_sendingDailyAppointments = true;
-                SendDailyAppointments();
-                // The sent flag is set even when there were no appointments or no address, so the
-                // daily list is tried only once per day.
-                m_dailyAppointmentOptions.AppointmentsHaveBeenSentToday = true;
-                m_sendingDailyAppointments = false;
+                try
+                {
+                    SendDailyAppointments();
+                }
+                finally
+                {
+                    // The sent flag is set even when there were no appointments or no address, or
+                    // the send failed, so the daily list is tried only once per day.
+                    m_dailyAppointmentOptions.AppointmentsHaveBeenSentToday = true;
+                    m_dailyAppointmentsSentOn = System.DateTime.Today;
+                    m_sendingDailyAppointments = false;
+                }
             }
-            string emptyAppointmentSentStatus = System.DateTime.Now.ToShortTimeString();
-            // Timer ticks during the 11:59 PM minute reset the daily flag, so the next day's send
-            // time can match again.
-            if (emptyAppointmentSentStatus == "11:59 PM")
+            // The first tick of a later day resets the daily flag, so that day's send time can
+            // match again.
+            if (m_dailyAppointmentsSentOn != System.DateTime.Today)
             {
                 //---- reset at midnight
                 m_dailyAppointmentOptions.AppointmentsHaveBeenSentToday = false;
@@ -1136,11 +1143,14 @@ namespace OutlookReminderNet
             if (m_forwardingOptions.TimeSpanEnabled)
             {
                 // Each time-only string parses to today's date at that time, and Now must fall
-                // strictly between the two values. A message arriving exactly at the start or end
-                // time is rejected.
+                // strictly between the two values, or, when the end is before the start, the window
+                // runs past midnight and Now must be after the start or before the end. A message
+                // arriving exactly at the start or end time is rejected.
                 DateTime startTime = DateTime.Parse(m_forwardingOptions.StartingTimeSpan);
                 DateTime endTime = DateTime.Parse(m_forwardingOptions.EndingTimeSpan);
-                if (System.DateTime.Now > startTime && System.DateTime.Now < endTime)
+                if (endTime < startTime
+                    ? System.DateTime.Now > startTime || System.DateTime.Now < endTime
+                    : System.DateTime.Now > startTime && System.DateTime.Now < endTime)
                 {
                     //----- do nothing
                 }
@@ -1203,6 +1213,7 @@ namespace OutlookReminderNet
         /// </summary>
         private void m_applicationObject_NewMail()
         {
+            DateTime checkStarted = System.DateTime.Now;
             try
             {
                 if (m_forwardingOptions.Enabled)
@@ -1232,8 +1243,8 @@ namespace OutlookReminderNet
                 MessageBox.Show(s, m_appName);
             }
             // The check time advances even after an error, so the next run looks only at mail
-            // newer than this moment.
-            m_lastTimeMailWasChecked = System.DateTime.Now;
+            // received since this run began.
+            m_lastTimeMailWasChecked = checkStarted;
         }
 
         #endregion

@@ -15,7 +15,7 @@ namespace ReminderForwarding
 		public bool SendAppointmentsForSameDay;
 		public DateTime TimeToSendAppointments;
 		/// <summary>
-		/// Kept in memory only: Connect sets it after sending and clears it at 11:59 PM.
+		/// Kept in memory only: Connect sets it after sending and clears it on a later day.
 		/// </summary>
 		public bool AppointmentsHaveBeenSentToday;
 

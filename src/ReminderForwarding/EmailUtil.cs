@@ -86,6 +86,8 @@ namespace ReminderForwarding
 					System.Runtime.InteropServices.Marshal.ReleaseComObject( outMail );
 				if(SendItem != null && System.Runtime.InteropServices.Marshal.IsComObject(SendItem))
 					System.Runtime.InteropServices.Marshal.ReleaseComObject( SendItem );
+				if(item != null && System.Runtime.InteropServices.Marshal.IsComObject(item))
+					System.Runtime.InteropServices.Marshal.ReleaseComObject( item );
 			}
 
 		}

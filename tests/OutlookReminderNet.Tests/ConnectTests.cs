@@ -318,6 +318,18 @@ namespace OutlookReminderNet.Tests
 		}
 
 		[Fact]
+		public void NewMailThatArrivesWhileEarlierMailIsForwardedIsForwardedOnItsOwnEvent()
+		{
+			StartForwarding(true, -1);
+			outlook.ReceiveMail("Boss", "boss@example.com", "urgent 1", "the invoice");
+			// the second mail came in while the first one was being forwarded; its NewMail comes now
+			outlook.Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox).Items.ItemAdd +=
+				item => ((Outlook.MailItem)item).ReceivedTime = FirstSent().SentOn;
+			outlook.ReceiveMail("Boss", "boss@example.com", "urgent 2", "the invoice");
+			Assert.Equal(2, Sent().Length);
+		}
+
+		[Fact]
 		public void NewMailIsNotForwardedOutsideTheTimeWindowOrWhenForwardingIsOff()
 		{
 			StartForwarding(true, 5);

@@ -37,7 +37,7 @@ namespace OutlookReminderNet
 
         private System.Windows.Forms.Timer timer1;
         private System.ComponentModel.IContainer components;
-        private Microsoft.Office.Core.CommandBarButton btnGetEMailStats;
+        private Microsoft.Office.Core.CommandBarButton btnReminderForwarding;
 
         public static string m_appName = "Reminder Forwarding";
         private char[] m_delimiter;
@@ -277,10 +277,10 @@ namespace OutlookReminderNet
             try
             {
                 CommandBars cmdBars = m_applicationObject.ActiveExplorer().CommandBars;
-                btnGetEMailStats = (CommandBarButton)cmdBars["Standard"].Controls.Add(MsoControlType.msoControlButton,
+                btnReminderForwarding = (CommandBarButton)cmdBars["Standard"].Controls.Add(MsoControlType.msoControlButton,
                     System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, true);
-                btnGetEMailStats.Caption = "ReminderForwarding";
-                btnGetEMailStats.Click += btnGetEMailStats_Click;
+                btnReminderForwarding.Caption = "ReminderForwarding";
+                btnReminderForwarding.Click += btnReminderForwarding_Click;
 
                 GetAppMode();
                 InitializeUserSettings();
@@ -435,10 +435,10 @@ namespace OutlookReminderNet
                         // unregistered user always starts from an unregistered trial state.
                         SettingsUtil.setUserPreference("UR", "0");
                         SettingsUtil.SetAppModeKey("AM", "L");
-                        Welcome screen1 = new Welcome();
-                        screen1.ShowDialog();
-                        screen1.Dispose();
-                        screen1 = null;
+                        Welcome welcomeScreen = new Welcome();
+                        welcomeScreen.ShowDialog();
+                        welcomeScreen.Dispose();
+                        welcomeScreen = null;
                         if (UserHasRegistered())
                         {
                             m_reminderOptions.Enabled = true;
@@ -452,10 +452,10 @@ namespace OutlookReminderNet
                                 showLicenseScreen = true;
                             }
 
-                            UserPreferences screen2 = new UserPreferences(m_applicationObject, ref m_appMode);
-                            screen2.ShowDialog();
-                            screen2.Dispose();
-                            screen2 = null;
+                            UserPreferences preferencesScreen = new UserPreferences(m_applicationObject, ref m_appMode);
+                            preferencesScreen.ShowDialog();
+                            preferencesScreen.Dispose();
+                            preferencesScreen = null;
                             // The preferences dialog saves its settings elsewhere, so the options
                             // objects are rebuilt here to pick up what the user chose.
                             RefreshMembers();
@@ -520,7 +520,7 @@ namespace OutlookReminderNet
                 System.Drawing.Bitmap bm = btnimage.ToBitmap();
 
                 Clipboard.SetDataObject(bm, true);
-                btnGetEMailStats.PasteFace();
+                btnReminderForwarding.PasteFace();
             }
             catch (Exception err)
             {
@@ -597,31 +597,31 @@ namespace OutlookReminderNet
         /// Preferences only if Welcome left the user registered. In either case it reloads all
         /// options afterwards, so changes take effect on the next timer tick.
         /// </summary>
-        private void btnGetEMailStats_Click(Microsoft.Office.Core.CommandBarButton Ctrl, ref bool CancelDefault)
+        private void btnReminderForwarding_Click(Microsoft.Office.Core.CommandBarButton Ctrl, ref bool CancelDefault)
         {
             try
             {
                 String strUserRegistered = SettingsUtil.getUserPreference("UR");
                 if (strUserRegistered == "9")
                 {
-                    UserPreferences screen1 = new UserPreferences(m_applicationObject, ref m_appMode);
-                    screen1.ShowDialog();
-                    screen1.Dispose();
-                    screen1 = null;
+                    UserPreferences preferencesScreen = new UserPreferences(m_applicationObject, ref m_appMode);
+                    preferencesScreen.ShowDialog();
+                    preferencesScreen.Dispose();
+                    preferencesScreen = null;
                 }
                 else
                 {
-                    Welcome screen2 = new Welcome();
-                    screen2.ShowDialog();
-                    screen2.Dispose();
-                    screen2 = null;
+                    Welcome welcomeScreen = new Welcome();
+                    welcomeScreen.ShowDialog();
+                    welcomeScreen.Dispose();
+                    welcomeScreen = null;
                     strUserRegistered = SettingsUtil.getUserPreference("UR");
                     if (strUserRegistered == "9")
                     {
-                        UserPreferences screen3 = new UserPreferences(m_applicationObject, ref m_appMode);
-                        screen3.ShowDialog();
-                        screen3.Dispose();
-                        screen3 = null;
+                        UserPreferences preferencesScreen = new UserPreferences(m_applicationObject, ref m_appMode);
+                        preferencesScreen.ShowDialog();
+                        preferencesScreen.Dispose();
+                        preferencesScreen = null;
                     }
                 }
                 RefreshMembers();
@@ -663,8 +663,8 @@ namespace OutlookReminderNet
         {
             try
             {
-                string deb = SettingsUtil.getUserPreference("debug");
-                switch (deb.ToLower())
+                string debugSetting = SettingsUtil.getUserPreference("debug");
+                switch (debugSetting.ToLower())
                 {
                     case "true":
                         m_debug = true;
@@ -813,7 +813,6 @@ namespace OutlookReminderNet
             {
                 DateTime searchDate;
                 Boolean useSameDay = m_dailyAppointmentOptions.SendAppointmentsForSameDay;
-                System.DateTime nextDate = default(System.DateTime);
 
                 if (useSameDay)
                 {
@@ -821,8 +820,7 @@ namespace OutlookReminderNet
                 }
                 else
                 {
-                    nextDate = System.DateTime.Today;
-                    searchDate = nextDate.AddDays(1);
+                    searchDate = System.DateTime.Today.AddDays(1);
                 };
 
                 var util = new AppointmentUtil(m_applicationObject);
@@ -838,9 +836,7 @@ namespace OutlookReminderNet
                     }
                     else
                     {
-                        nextDate = System.DateTime.Today;
-                        nextDate = nextDate.AddDays(1);
-                        forDayOfWeek = nextDate.DayOfWeek.ToString();
+                        forDayOfWeek = System.DateTime.Today.AddDays(1).DayOfWeek.ToString();
                     }
                     string emailSubject = "Appointment on " + forDayOfWeek;
 
@@ -951,14 +947,14 @@ namespace OutlookReminderNet
 
                     if (NumberOfSecondsElapsed > m_timeOut)
                     {
-                        AlertMessage roAlertMessage;
-                        roAlertMessage = (AlertMessage)m_alertedAppointmentList[key];
+                        AlertMessage alertMessage;
+                        alertMessage = (AlertMessage)m_alertedAppointmentList[key];
 
-                        SendReminder("Reminder:" + roAlertMessage.Subject, roAlertMessage.Message);
+                        SendReminder("Reminder:" + alertMessage.Subject, alertMessage.Message);
 
-                        if (!expiredMessages.Contains(roAlertMessage.EntryID))
+                        if (!expiredMessages.Contains(alertMessage.EntryID))
                         {
-                            expiredMessages.Add(roAlertMessage.EntryID);
+                            expiredMessages.Add(alertMessage.EntryID);
                         }
 
                         removePending = true;
@@ -1066,8 +1062,6 @@ namespace OutlookReminderNet
         /// </summary>
         private int GetExpirationTime()
         {
-            var ro = new ReminderOptions();
-
             int expirationTime = 60;
             try
             {
@@ -1084,28 +1078,28 @@ namespace OutlookReminderNet
         /// allow. The explicit cast throws if the entry is not a mail item, and the caller's catch
         /// then reports the error.
         /// </summary>
-        private void ProcessEmailForwarding(string EntryIDCollection)
+        private void ProcessEmailForwarding(string entryID)
         {
             var outlookNameSpace = m_applicationObject.GetNamespace("MAPI");
 
             Outlook.MAPIFolder inBox = m_applicationObject.Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox);
-            Outlook.MailItem at;
+            Outlook.MailItem mailItem;
 
-            at = (Outlook.MailItem)outlookNameSpace.GetItemFromID(EntryIDCollection, inBox.StoreID);
+            mailItem = (Outlook.MailItem)outlookNameSpace.GetItemFromID(entryID, inBox.StoreID);
 
-            if (at != null)
+            if (mailItem != null)
             {
                 Redemption.SafeMailItem safeMail = new Redemption.SafeMailItemClass();
-                safeMail.Item = at;
+                safeMail.Item = mailItem;
 
                 // This Redemption object has access to all properties of the currently selected email
-                if (MailShouldBeForwarded(safeMail, at))
+                if (MailShouldBeForwarded(safeMail, mailItem))
                 {
-                    ForwardMail(safeMail, at);
+                    ForwardMail(safeMail, mailItem);
                 }
                 safeMail = null;
             }
-            at = null;
+            mailItem = null;
         }
 
         /// <summary>

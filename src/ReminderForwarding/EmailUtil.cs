@@ -38,7 +38,7 @@ namespace ReminderForwarding
 			SafeMailItem	outMail	= new SafeMailItem();
 			MAPIUtils		util	= new MAPIUtils();// to send quickly in background w/o alert
 			MailItem		item = null;
-			Microsoft.Office.Core.CommandBarButton SendItem = null;
+			Microsoft.Office.Core.CommandBarButton sendButton = null;
 
 			try
 			{
@@ -57,15 +57,15 @@ namespace ReminderForwarding
 
 					// Looks up a built-in button by its fixed ID on the active explorer's command
 					// bars and runs it if it is found; if it is not found, nothing more happens.
-					SendItem = (Microsoft.Office.Core.CommandBarButton)m_applicationObject.ActiveExplorer().CommandBars.FindControl(
+					sendButton = (Microsoft.Office.Core.CommandBarButton)m_applicationObject.ActiveExplorer().CommandBars.FindControl(
 					Microsoft.Office.Core.MsoControlType.msoControlButton, 
 					7095, 
 					System.Reflection.Missing.Value, 
 					System.Reflection.Missing.Value );
 
-					if (SendItem != null)
+					if (sendButton != null)
 					{	
-						SendItem.Execute();
+						sendButton.Execute();
 					}
 				}
 			}
@@ -84,8 +84,8 @@ namespace ReminderForwarding
 					System.Runtime.InteropServices.Marshal.ReleaseComObject( util );
 				if( outMail != null && System.Runtime.InteropServices.Marshal.IsComObject( outMail ) )
 					System.Runtime.InteropServices.Marshal.ReleaseComObject( outMail );
-				if(SendItem != null && System.Runtime.InteropServices.Marshal.IsComObject(SendItem))
-					System.Runtime.InteropServices.Marshal.ReleaseComObject( SendItem );
+				if(sendButton != null && System.Runtime.InteropServices.Marshal.IsComObject(sendButton))
+					System.Runtime.InteropServices.Marshal.ReleaseComObject( sendButton );
 				if(item != null && System.Runtime.InteropServices.Marshal.IsComObject(item))
 					System.Runtime.InteropServices.Marshal.ReleaseComObject( item );
 			}

@@ -39,8 +39,8 @@ namespace ReminderForwarding
 		private System.Windows.Forms.CheckBox cbBodyWordsFilteredEnabled;
 		private System.Windows.Forms.LabelWithDivider labelWithDivider2;
 		private System.Windows.Forms.LabelWithDivider labelWithDivider3;
-		private System.Windows.Forms.Button button7;
-		private System.Windows.Forms.Button button8;
+		private System.Windows.Forms.Button cmdCancel;
+		private System.Windows.Forms.Button cmdSave;
 		private System.Windows.Forms.CheckBox cbSendAddressFilterEnabled;
 		private const string EMAIL_FORWARDING_FEATURE = "EmailForwarding";
 		/// <summary>
@@ -114,8 +114,8 @@ namespace ReminderForwarding
 			this.cbBodyWordsFilteredEnabled = new System.Windows.Forms.CheckBox();
 			this.labelWithDivider2 = new System.Windows.Forms.LabelWithDivider();
 			this.labelWithDivider3 = new System.Windows.Forms.LabelWithDivider();
-			this.button7 = new System.Windows.Forms.Button();
-			this.button8 = new System.Windows.Forms.Button();
+			this.cmdCancel = new System.Windows.Forms.Button();
+			this.cmdSave = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
 			// pictureBox8
@@ -311,32 +311,32 @@ namespace ReminderForwarding
 			this.labelWithDivider3.Size = new System.Drawing.Size(464, 8);
 			this.labelWithDivider3.TabIndex = 54;
 			// 
-			// button7
+			// cmdCancel
 			// 
-			this.button7.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(244)), ((System.Byte)(245)), ((System.Byte)(253)));
-			this.button7.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.button7.Location = new System.Drawing.Point(320, 464);
-			this.button7.Name = "button7";
-			this.button7.TabIndex = 56;
-			this.button7.Text = "&Cancel";
-			this.button7.Click += new System.EventHandler(this.button7_Click);
+			this.cmdCancel.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(244)), ((System.Byte)(245)), ((System.Byte)(253)));
+			this.cmdCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.cmdCancel.Location = new System.Drawing.Point(320, 464);
+			this.cmdCancel.Name = "cmdCancel";
+			this.cmdCancel.TabIndex = 56;
+			this.cmdCancel.Text = "&Cancel";
+			this.cmdCancel.Click += new System.EventHandler(this.cmdCancel_Click);
 			// 
-			// button8
+			// cmdSave
 			// 
-			this.button8.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(244)), ((System.Byte)(245)), ((System.Byte)(253)));
-			this.button8.Location = new System.Drawing.Point(240, 464);
-			this.button8.Name = "button8";
-			this.button8.TabIndex = 55;
-			this.button8.Text = "&Save";
-			this.button8.Click += new System.EventHandler(this.button8_Click);
+			this.cmdSave.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(244)), ((System.Byte)(245)), ((System.Byte)(253)));
+			this.cmdSave.Location = new System.Drawing.Point(240, 464);
+			this.cmdSave.Name = "cmdSave";
+			this.cmdSave.TabIndex = 55;
+			this.cmdSave.Text = "&Save";
+			this.cmdSave.Click += new System.EventHandler(this.cmdSave_Click);
 			// 
 			// CustomForwardingRules
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-			this.CancelButton = this.button7;
+			this.CancelButton = this.cmdCancel;
 			this.ClientSize = new System.Drawing.Size(410, 496);
-			this.Controls.Add(this.button7);
-			this.Controls.Add(this.button8);
+			this.Controls.Add(this.cmdCancel);
+			this.Controls.Add(this.cmdSave);
 			this.Controls.Add(this.labelWithDivider3);
 			this.Controls.Add(this.pictureBox2);
 			this.Controls.Add(this.cmdRemoveBodyWord);
@@ -383,7 +383,7 @@ namespace ReminderForwarding
 		{
 			if((txtEmailAddress.Text.Trim().Length > 0) && (!lstEmailAddress.Items.Contains(txtEmailAddress.Text)))
 			{
-				lstEmailAddress.Items.Add((string)txtEmailAddress.Text);
+				lstEmailAddress.Items.Add(txtEmailAddress.Text);
 			}
 			txtEmailAddress.Clear();
 		}
@@ -392,7 +392,7 @@ namespace ReminderForwarding
 		/// Because this button is the form's CancelButton, Esc also runs it; the form closes
 		/// without storing anything, so list edits are lost.
 		/// </summary>
-		private void button7_Click(object sender, System.EventArgs e)
+		private void cmdCancel_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
 		}
@@ -414,7 +414,7 @@ namespace ReminderForwarding
 		{
 			if((txtSubjectWord.Text.Trim().Length > 0) && (!lstSubject.Items.Contains(txtSubjectWord.Text)))
 			{
-				lstSubject.Items.Add((string)txtSubjectWord.Text);
+				lstSubject.Items.Add(txtSubjectWord.Text);
 			}
 			txtSubjectWord.Clear();
 		}
@@ -423,7 +423,7 @@ namespace ReminderForwarding
 		{
 			if((txtBodyWord.Text.Trim().Length > 0) && (!lstBody.Items.Contains(txtBodyWord.Text)))
 			{
-				lstBody.Items.Add((string)txtBodyWord.Text);
+				lstBody.Items.Add(txtBodyWord.Text);
 			}
 			txtBodyWord.Clear();
 		}
@@ -444,7 +444,7 @@ namespace ReminderForwarding
 		/// expired, then stores the rules and closes. A No answer or any other return leaves the
 		/// form open with nothing stored.
 		/// </summary>
-		private void button8_Click(object sender, System.EventArgs e)
+		private void cmdSave_Click(object sender, System.EventArgs e)
 		{
 			if(!m_appMode.Expired)
 			{
